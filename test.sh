@@ -18,6 +18,8 @@ SIZE=3 post -F f=@$D.txt -F f_old=/k.txt
 check "size refused" '[[ $L1 == /k.txt && -n $L2 && $(ls $D | wc -l) == $n ]]'
 post -F f_old=/Home/upfiles/news/a.txt
 check "old kept" '[[ $L1 == /Home/upfiles/news/a.txt && -z $L2 ]]'
+post -F f_old=$'/a\r\n.txt'
+check "line breaks" '[[ $L1 == /a.txt ]]'
 post -F required=1
 check "required" '[[ -n $L2 ]]'
 post -F f=@$T -F save=photo
