@@ -1,5 +1,4 @@
 #!/bin/bash
-# Builds, then serves site/ on 127.0.0.1:PORT (8080): nginx, with fastcgi-mono-server4 on PORT+1.
 cd "$(dirname "$0")" && dotnet build -nologo -v q Web.csproj || exit 1
 P=${1:-8080} D=$(mktemp -d)
 cat > "$D/nginx.conf" <<E

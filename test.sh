@@ -1,5 +1,4 @@
 #!/bin/bash
-# Starts the site on port 8390 and posts to the example page.
 cd "$(dirname "$0")"
 U=http://127.0.0.1:8390/upload.aspx D=site/Home/upfiles/test T=tests/300x200.png pass=0 fail=0
 rm -rf $D; mkdir -p $D; printf 'one\r\ntwo\n' > $D.txt
@@ -29,6 +28,8 @@ post -F f=@$T -F f_cut=30,20,120,80,60,40
 check "crop" '[[ $(size) == "60 x 40" ]]'
 post -F f=@$T -F f_cut=1,2
 check "no region" 'cmp -s site$L1 $T'; old=$L1
+cp $T $D.png; post -F f_old=${D#site}.png -F f_cut=0,0,9,9,9,9
+check "outside folder" 'cmp -s $D.png $T'
 post -F f=@$T -F w=100 -F h=100 -F type=EqualProportion
 check "EqualProportion" '[[ $(size) =~ ^"100 x 6"[67]$ ]]'
 post -F f=@$T -F w=100 -F h=100 -F type=Cut

@@ -71,7 +71,8 @@ namespace Web.UI.Admin
             }
             Base.Error.Error.WriteError(formInputName + ":" + resultFileName);
             string workDir = Base.Fun.Management.RealDirectory();
-            if (resultFileName.Length > 0)
+            bool inDir = System.IO.Path.GetFullPath(workDir + resultFileName).StartsWith(workDir + upFilePath.Replace('.', '/') + "/");
+            if (inDir)
             {
                 string cutMessage = Base.Fun.Fetch.post(formInputName + "_cut");
                 if (cutMessage.Length > 0)
@@ -79,6 +80,7 @@ namespace Web.UI.Admin
                     String[] cutMessages = cutMessage.Split(',');
                     picfun.PicCutMessage cutfileMessage = new picfun.PicCutMessage(0, 0, 0, 0, 0, 0);
                     if (cutMessages.Length >= 6)
+                    try
                     {
                         cutfileMessage.Left = int.Parse(cutMessages[0]);
                         cutfileMessage.Top = int.Parse(cutMessages[1]);
@@ -87,6 +89,7 @@ namespace Web.UI.Admin
                         cutfileMessage.NewWidth = int.Parse(cutMessages[4]);
                         cutfileMessage.NewHeight = int.Parse(cutMessages[5]);
                     }
+                    catch { }
                     string tmpCutFileName = picfun.GetSrc.GetSpecialNativeSrcUrl(resultFileName, "", cutfileMessage, workDir, false);
                     if (!resultFileName.Equals(tmpCutFileName))
                     {
@@ -96,7 +99,7 @@ namespace Web.UI.Admin
                 }
             }
             Base.Error.Error.WriteError(formInputName + ":" + resultFileName);
-            if (Base.Fun.fun.pnumeric(width) || Base.Fun.fun.pnumeric(height))
+            if (inDir && (Base.Fun.fun.pnumeric(width) || Base.Fun.fun.pnumeric(height)))
             {
                 int[] PicWidthHeight = picfun.picfun.FileWidthHeight(workDir + resultFileName);
                 if ((Base.Fun.fun.pnumeric(width) && PicWidthHeight[0] > int.Parse(width)) ||

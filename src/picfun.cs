@@ -1,6 +1,5 @@
 using System;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.IO;
 using Base.Fun;
 namespace picfun
@@ -93,7 +92,6 @@ namespace picfun
             using (Bitmap bmp = new Bitmap(width, height))
             using (Graphics g = Graphics.FromImage(bmp))
             {
-                g.InterpolationMode = InterpolationMode.HighQualityBicubic;
                 g.DrawImage(src, new RectangleF(0, 0, width, height), region, GraphicsUnit.Pixel);
                 if (isLogo)
                     using (Image logo = Image.FromFile(Management.RealDirectory() + "images/logo.png"))
