@@ -79,8 +79,7 @@ namespace Web.UI.Admin
                 {
                     String[] cutMessages = cutMessage.Split(',');
                     picfun.PicCutMessage cutfileMessage = new picfun.PicCutMessage(0, 0, 0, 0, 0, 0);
-                    if (cutMessages.Length >= 6)
-                    try
+                    if (cutMessages.Length >= 6) try
                     {
                         cutfileMessage.Left = int.Parse(cutMessages[0]);
                         cutfileMessage.Top = int.Parse(cutMessages[1]);
